@@ -94,6 +94,16 @@ namespace CalsaVex
 
         IDocumentEvents_Event m_docEvents = null;
 
+        /// <summary>
+        /// Subscribes the restyling handlers to the document's open and new events.
+        /// </summary>
+        private void WireDocumentEvents()
+        {
+            m_docEvents = m_application.Document as IDocumentEvents_Event;
+            m_docEvents.OpenDocument += OnOpenDocument;
+            m_docEvents.NewDocument += OnNewDocument;
+        }
+
         private void OnOpenDocument()
         {
             // These are the ICommand.Name values of SubmitterTool and SettingTool, not their
