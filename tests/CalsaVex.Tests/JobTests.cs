@@ -80,8 +80,7 @@ namespace CalsaVex.Tests
             MxApplication application = TestHost.Application(TestHost.SampleMap);
             SettingTool setting = new SettingTool();
             setting.OnCreate(application);
-            SubmitterTool submitter = new SubmitterTool();
-            submitter.OnCreate(application);
+            SubmitterTool submitter = TestHost.SubmitData(application);
             Assert.False(submitter.Enabled);
 
             List<string> messages = TestHost.Run(setting.OnClick, dialog =>
@@ -111,8 +110,7 @@ namespace CalsaVex.Tests
             string folder = TestHost.Reset();
             Func<string, string, bool> enabled = (layers, tables) =>
             {
-                SubmitterTool tool = new SubmitterTool();
-                tool.OnCreate(TestHost.Application(TestHost.WriteMap(folder, layers, tables)));
+                SubmitterTool tool = TestHost.SubmitData(TestHost.Application(TestHost.WriteMap(folder, layers, tables)));
                 return tool.Enabled;
             };
             string table = "{ \"Name\": \"Owners\", \"Category\": \"File Geodatabase Table\" }";
@@ -128,8 +126,7 @@ namespace CalsaVex.Tests
         public void SubmitData_ListsGroupsLayersShapefilesAndTablesWithTheirDataSources()
         {
             TestHost.WriteSettings("http://127.0.0.1:8085/submit", TestHost.Reset());
-            SubmitterTool tool = new SubmitterTool();
-            tool.OnCreate(TestHost.Application(TestHost.SampleMap));
+            SubmitterTool tool = TestHost.SubmitData(TestHost.Application(TestHost.SampleMap));
             string[] tree = null;
 
             List<string> messages = TestHost.Run(tool.OnClick, dialog => tree = TestHost.Nodes(TestHost.Field<TreeView>(dialog, "TreeviewTOC").Nodes).Select(n => new string(' ', 2 * n.Level) + n.Text).ToArray());
@@ -160,8 +157,7 @@ namespace CalsaVex.Tests
         public void Checking_ChecksChildrenAndUnchecksEveryCopyOfADuplicateName()
         {
             TestHost.WriteSettings("http://127.0.0.1:8085/submit", TestHost.Reset());
-            SubmitterTool tool = new SubmitterTool();
-            tool.OnCreate(TestHost.Application(TestHost.SampleMap));
+            SubmitterTool tool = TestHost.SubmitData(TestHost.Application(TestHost.SampleMap));
             string[] checkedAfterGroup = null;
             string[] checkedAfterDuplicate = null;
 
@@ -253,8 +249,7 @@ namespace CalsaVex.Tests
             string folder = TestHost.Reset();
             MxApplication application = TestHost.Application(TestHost.SampleMap);
             Package(folder, new[] { "Water Mains", "Valves", "Roads" }, null, "http://127.0.0.1:1/submit", application);
-            SubmitterTool tool = new SubmitterTool();
-            tool.OnCreate(application);
+            SubmitterTool tool = TestHost.SubmitData(application);
             string[] checkedItems = null;
 
             TestHost.Run(tool.OnClick, dialog => checkedItems = TestHost.Nodes(TestHost.Field<TreeView>(dialog, "TreeviewTOC").Nodes).Where(n => n.Checked && Convert.ToString(n.Tag) != "Datasource").Select(n => n.Text).ToArray());
@@ -269,8 +264,7 @@ namespace CalsaVex.Tests
         {
             string folder = TestHost.Reset();
             TestHost.WriteSettings("http://127.0.0.1:8085/submit", folder);
-            SubmitterTool tool = new SubmitterTool();
-            tool.OnCreate(TestHost.Application(TestHost.SampleMap));
+            SubmitterTool tool = TestHost.SubmitData(TestHost.Application(TestHost.SampleMap));
             FileSelectorForm.fileTable = new System.Data.DataTable();
             FileSelectorForm.fileDialogFlag = 1;
             bool temporaryFolderMade = false;
@@ -319,8 +313,7 @@ namespace CalsaVex.Tests
         internal static List<string> Package(string folder, string[] items, Action<FileSelectorForm> chooseFiles = null, string url = "http://127.0.0.1:1/submit", MxApplication application = null)
         {
             TestHost.WriteSettings(url, Path.Combine(folder, "Packages"));
-            SubmitterTool tool = new SubmitterTool();
-            tool.OnCreate(application ?? TestHost.Application(TestHost.SampleMap));
+            SubmitterTool tool = TestHost.SubmitData(application ?? TestHost.Application(TestHost.SampleMap));
             List<string> messages = TestHost.Run(tool.OnClick, dialog =>
             {
                 if (dialog is FileSelectorForm)

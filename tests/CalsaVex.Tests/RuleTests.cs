@@ -45,8 +45,7 @@ namespace CalsaVex.Tests
             string folder = TestHost.Reset();
             TestHost.WriteSettings("http://127.0.0.1:8085/submit", folder);
             Func<string, string> layer = name => "{ \"Name\": \"" + name + "\", \"Dataset\": { \"Name\": \"" + name + "\", \"Category\": \"SDE Feature Class\", \"FeatureClassID\": " + name.Length + ", \"Workspace\": " + Sde + " } }";
-            SubmitterTool tool = new SubmitterTool();
-            tool.OnCreate(TestHost.Application(TestHost.WriteMap(folder, layer(first) + "," + layer(second))));
+            SubmitterTool tool = TestHost.SubmitData(TestHost.Application(TestHost.WriteMap(folder, layer(first) + "," + layer(second))));
             int stillChecked = 0;
 
             List<string> messages = TestHost.Run(tool.OnClick, dialog =>

@@ -9,6 +9,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using CalsaVex.SubmitterUtils;
 using CalsaVex.ToolForms;
+using CalsaVex.Tools;
 using ESRI.ArcGIS.ArcMapUI;
 using Xunit;
 
@@ -60,6 +61,16 @@ namespace CalsaVex.Tests
                 ((MxDocument)application.Document).Open(mapPath);
             }
             return application;
+        }
+
+        /// <summary>
+        /// The Submit Data command, created on the application as the toolbar creates it.
+        /// </summary>
+        public static SubmitterTool SubmitData(MxApplication application)
+        {
+            SubmitterTool tool = new SubmitterTool();
+            tool.OnCreate(application);
+            return tool;
         }
 
         public static void WriteSettings(string url, string packageFolder)
