@@ -60,7 +60,7 @@ namespace CalsaVex.SubmitterUtils
             bool returnvalue = false;
             // Only http and https schemes match; the path part allows a fixed set of characters,
             // so a URL with other characters fails.
-            Regex urlValidationregex = new Regex(@"^(ht)tp(s?)\:\/\/[0-9a-zA-Z]([-.\w]*[0-9a-zA-Z])*(:(0-9)*)*(\/?)([a-zA-Z0-9\-\.\?\,\'\/\\\+&%\$#_()@:✪=☺]*)?$");
+            Regex urlValidationregex = new Regex(@"^(ht)tp(s?)\:\/\/[0-9a-zA-Z]([-.\w]*[0-9a-zA-Z])?(:(0-9)*)*(\/?)([a-zA-Z0-9\-\.\?\,\'\/\\\+&%\$#_()@:✪=☺]*)?$");
 
             if (urlValidationregex.IsMatch(URL))
             {
@@ -487,8 +487,8 @@ namespace CalsaVex.SubmitterUtils
         public static string GetDatabaseConnectionString(IWorkspace workSpace)
         {
             // Two or fewer properties are taken as a file-based workspace whose first value is its
-            // path. Otherwise the values at index 0, 4 and 10 fill the Server, Database and
-            // Version labels, which assumes that property order.
+            // path. Otherwise the SERVER, DATABASE and VERSION properties, found by name, fill the
+            // Server, Database and Version labels; a missing one leaves its label empty.
             string datasourselikepK = string.Empty;
             IPropertySet pPropertySet = workSpace.ConnectionProperties;
             object pKeys, pValues;
@@ -501,8 +501,15 @@ namespace CalsaVex.SubmitterUtils
             }
             else if (p_Key.Length > 2)
             {
-                // Throws when the property set has fewer than 11 entries.
-                datasourselikepK = "Server: " + Convert.ToString(p_Value.GetValue(0)) + " Database: " + Convert.ToString(p_Value.GetValue(4)) + " Version: " + Convert.ToString(p_Value.GetValue(10));
+                object server = null, database = null, version = null;
+                for (int i = 0; i < p_Key.Length; i++)
+                {
+                    string key = Convert.ToString(p_Key.GetValue(i)).ToUpperInvariant();
+                    if (key == "SERVER") server = p_Value.GetValue(i);
+                    else if (key == "DATABASE") database = p_Value.GetValue(i);
+                    else if (key == "VERSION") version = p_Value.GetValue(i);
+                }
+                datasourselikepK = "Server: " + Convert.ToString(server) + " Database: " + Convert.ToString(database) + " Version: " + Convert.ToString(version);
             }
             return datasourselikepK;
         }

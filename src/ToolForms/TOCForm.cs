@@ -656,6 +656,7 @@ namespace CalsaVex.ToolForms
                 MessageBox.Show("Error Creating File package folder " + ex.Message.ToString());
                 //Keep the dialog open
                 this.DialogResult = DialogResult.None;
+                return;
             }
             //Collect the checked feature classes and tables from the TOC
             GetCheckedFeatureClassAndTablesFromTOC(gdbStorageDir);
@@ -680,10 +681,13 @@ namespace CalsaVex.ToolForms
             // the success path enable them again.
             ProcessPackageButton.Enabled = false;
             AddFilesButton.Enabled = false;
-            // PackageOtherFiles returns true on failure. In that case nothing more is done, and
-            // isClosedClicked has already been set.
+            // PackageOtherFiles returns true on failure. In that case the buttons are enabled
+            // again and nothing more is done; isClosedClicked has already been set.
             if (PackageOtherFiles("FilePath", "FileName", "FileSize"))
-            { }
+            {
+                ProcessPackageButton.Enabled = true;
+                AddFilesButton.Enabled = true;
+            }
             else
             {
                 progressLable.Text = "Creating File geodatabase.....";
@@ -828,6 +832,7 @@ namespace CalsaVex.ToolForms
                             }
                             else
                                 MessageBox.Show("Server Error in URL");
+                            response.Close();
                             progressLable.Text = "";
                             progressBar.Value = 0;
                             // Process.Start hands the URL to the default browser. This runs
@@ -994,9 +999,9 @@ namespace CalsaVex.ToolForms
                 try
                 {
                     // Set the string input parameters
+                    cFileGDB.out_name = "PackagedGDB" + DateTime.Now.ToString("MM_dd_yyyy_HH_mm_ss");
                     if (!System.IO.Directory.Exists(packagePath + "\\" + cFileGDB.out_name + ".gdb"))
                     {
-                        cFileGDB.out_name = "PackagedGDB" + DateTime.Now.ToString("MM_dd_yyyy_HH_mm_ss");
                         cFileGDB.out_folder_path = packagePath;
 
 
@@ -1252,7 +1257,7 @@ namespace CalsaVex.ToolForms
                                     SubmitterUtil.WriteTextFile(currentFileLogPath, DateTime.Now.ToString("MM/dd/yyyy") + "~" + searchString);
                                     // Once the key is removed, a later feature class in
                                     // featClassList with the same key is not exported again.
-                                    checkedFeatureClassCollection.Remove(searchString);
+                                    checkedFeatureClassCollection.RemoveAll(delegate (string o) { return string.Equals(searchString, o, StringComparison.OrdinalIgnoreCase); });
                                 }
                                 catch (Exception ex)
                                 {
@@ -1455,7 +1460,7 @@ namespace CalsaVex.ToolForms
                                     }
                                     logger.Info("Table: " + strTable + " exported to file geodatabase Datasource: " + gdbConnType);
                                     SubmitterUtil.WriteTextFile(currentFileLogPath, DateTime.Now.ToString("MM/dd/yyyy") + "~" + searchString);
-                                    checkedTableCollection.Remove(searchString);
+                                    checkedTableCollection.RemoveAll(delegate (string o) { return string.Equals(searchString, o, StringComparison.OrdinalIgnoreCase); });
                                 }
                                 catch (Exception ex)
                                 {
@@ -1637,10 +1642,11 @@ namespace CalsaVex.ToolForms
                             if (File.Exists(strDestinationFile))
                             {
                                 j = j + 1;
-                                // A name clash adds _Ren and a counter before the last dot, so
-                                // report.pdf becomes report_Ren1.pdf. j counts across all rows, so
-                                // the next clash gets _Ren2 whatever its name.
-                                strDestinationFile = strDestinationFile.Substring(0, strDestinationFile.LastIndexOf(".")) + "_Ren" + Convert.ToString(j) + strDestinationFile.Substring(strDestinationFile.LastIndexOf("."));
+                                // A name clash adds _Ren and a counter before the extension, so
+                                // report.pdf becomes report_Ren1.pdf and README README_Ren1. j
+                                // counts across all rows, so the next clash gets _Ren2 whatever its
+                                // name.
+                                strDestinationFile = Path.Combine(dsStorageDir, Path.GetFileNameWithoutExtension(strDestinationFile) + "_Ren" + Convert.ToString(j) + Path.GetExtension(strDestinationFile));
                                 logger.Info("File " + strDestinationFile + " renamed as Destination folder already has file with same name");
                             }
                             SubmitterUtil.CopyFiles(Convert.ToString(row[filePathColumn]), strDestinationFile);

@@ -104,6 +104,8 @@ namespace CalsaVex.Tools
            // Shown modally, so ArcMap is blocked until the settings window closes.
            AdminSettingForm formSetting = new AdminSettingForm();
            formSetting.ShowDialog();
+           formSetting.Dispose();
+           mainWindow.ReleaseHandle();
             
         }
         #endregion

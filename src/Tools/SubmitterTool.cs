@@ -110,7 +110,8 @@ namespace CalsaVex.Tools
             SubmitterUtil.LayerItems.Clear();
 
             NativeWindow mainWindow = new NativeWindow();
-            // Wraps ArcMap's main window so it can own the modal dialog below.
+            // Wraps ArcMap's main window so it can own the modal dialog below. The handle is
+            // released again once the dialog has closed.
             mainWindow.AssignHandle(new IntPtr(m_application.hWnd));
             
             IMxDocument mxDoc = m_application.Document as IMxDocument;
@@ -136,6 +137,7 @@ namespace CalsaVex.Tools
                 formTOC = new TOCForm();
                 formTOC.ShowDialog(mainWindow);
             }
+            mainWindow.ReleaseHandle();
         }
         #endregion
 

@@ -2,8 +2,6 @@ namespace CalsaVex.UserControl
 {
     partial class LabelUserControl
     {
-        private System.Windows.Forms.Label label1;
-
         /// <summary> 
         /// Required designer variable.
         /// </summary>
@@ -30,22 +28,21 @@ namespace CalsaVex.UserControl
         /// </summary>
         private void InitializeComponent()
         {
-            label1 = new System.Windows.Forms.Label();
             this.SuspendLayout();
             // 
-            // label1
+            // LabelUserControl
             // 
-            label1.AutoSize = true;
-            label1.BackColor = System.Drawing.SystemColors.Window;
-            label1.CausesValidation = false;
-            label1.Cursor = System.Windows.Forms.Cursors.No;
-            label1.Enabled = false;
-            label1.Font = new System.Drawing.Font("Arial Narrow", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            label1.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(221)))), ((int)(((byte)(230)))), ((int)(((byte)(233)))));
-            label1.Location = new System.Drawing.Point(0, 0);
-            label1.Name = "label1";
-            label1.Size = new System.Drawing.Size(75, 23);
-            label1.TabIndex = 0;
+            this.AutoSize = true;
+            this.BackColor = System.Drawing.SystemColors.Window;
+            this.CausesValidation = false;
+            this.Cursor = System.Windows.Forms.Cursors.No;
+            this.Enabled = false;
+            this.Font = new System.Drawing.Font("Arial Narrow", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(221)))), ((int)(((byte)(230)))), ((int)(((byte)(233)))));
+            this.Location = new System.Drawing.Point(0, 0);
+            this.Name = "label1";
+            this.Size = new System.Drawing.Size(75, 23);
+            this.TabIndex = 0;
             this.ResumeLayout(false);
 
         }

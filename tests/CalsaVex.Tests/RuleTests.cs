@@ -22,19 +22,13 @@ namespace CalsaVex.Tests
         [Theory]
         [InlineData("{ \"DATABASE\": \"C:\\\\GIS\\\\City.gdb\" }", "C:\\GIS\\City.gdb")]
         [InlineData(Sde, "Server: gis01 Database: gisdb Version: sde.DEFAULT")]
-        [InlineData("{ \"SERVER\": \"gis01\", \"INSTANCE\": \"sde\", \"DATABASE\": \"gisdb\" }", null)]
+        [InlineData("{ \"SERVER\": \"gis01\", \"INSTANCE\": \"sde:sqlserver:gis01\", \"DBCLIENT\": \"sqlserver\", \"DB_CONNECTION_PROPERTIES\": \"gis01\", \"DATABASE\": \"gisdb\", \"IS_GEODATABASE\": \"true\", \"AUTHENTICATION_MODE\": \"OSA\", \"CONNPROP-REV\": \"Rev1.0\", \"VERSION\": \"sde.DEFAULT\" }", "Server: gis01 Database: gisdb Version: sde.DEFAULT")]
+        [InlineData("{ \"INSTANCE\": \"sde\", \"DATABASE\": \"gisdb\", \"SERVER\": \"gis01\" }", "Server: gis01 Database: gisdb Version: ")]
         public void DatabaseConnectionString_NamesTheFileOrTheSdeServerDatabaseAndVersion(string properties, string expected)
         {
             Workspace workspace = new Workspace(JObject.Parse(properties));
 
-            if (expected == null)
-            {
-                Assert.Throws<IndexOutOfRangeException>(() => SubmitterUtil.GetDatabaseConnectionString(workspace));
-            }
-            else
-            {
-                Assert.Equal(expected, SubmitterUtil.GetDatabaseConnectionString(workspace));
-            }
+            Assert.Equal(expected, SubmitterUtil.GetDatabaseConnectionString(workspace));
         }
 
         [Theory]
@@ -131,6 +125,7 @@ namespace CalsaVex.Tests
         [InlineData("http://127.0.0.1:8085/submit", "", "Please enter the GDH URL and the package folder.")]
         [InlineData("ftp://x", "Packages", "Please enter a valid GDH URL (http or https).")]
         [InlineData("not a url", "Packages", "Please enter a valid GDH URL (http or https).")]
+        [InlineData("http://gisportal-datahub-submissions-west-region-01 /submit", "Packages", "Please enter a valid GDH URL (http or https).")]
         public void Administrator_RefusesAnEmptyFieldAndAnInvalidUrl(string url, string packageFolder, string message)
         {
             string folder = TestHost.Reset();
