@@ -146,6 +146,17 @@ namespace CalsaVex.Tests
         }
 
         [Fact]
+        public void LabelUserControl_StylesItselfAsADisabledBoldLabel()
+        {
+            using (CalsaVex.UserControl.LabelUserControl label = new CalsaVex.UserControl.LabelUserControl())
+            {
+                Assert.True(label.Font.Bold);
+                Assert.Equal(System.Drawing.Color.FromArgb(221, 230, 233), label.ForeColor);
+                Assert.False(label.Enabled);
+            }
+        }
+
+        [Fact]
         public void Tools_FreeTheirBitmapHandlesInTheirFinalizers()
         {
             foreach (object tool in new object[] { new SettingTool(), new SubmitterTool() })
