@@ -134,7 +134,7 @@ namespace CalsaVex.SubmitterUtils
             string layerName = string.Empty;
             string workSpaceConnection = string.Empty;
             string layerID = string.Empty;
-            string layerType = string.Empty;
+            string dataSource = string.Empty;
             string featureName = string.Empty;
 
 
@@ -163,20 +163,20 @@ namespace CalsaVex.SubmitterUtils
                 }
                 layerID = Convert.ToString(ifLay.FeatureClass.FeatureClassID);
                 workSpaceConnection = Convert.ToString(ifDataset.Workspace.PathName);
-                layerType = GetDatabaseConnectionString(ifDataset.Workspace);
+                dataSource = GetDatabaseConnectionString(ifDataset.Workspace);
                 featureName = ifDataset.Name;
 
                 // A feature class ID of -1 marks a class not registered in a geodatabase, such as
                 // a shapefile, so the layer name stands in as its ID.
                 if (layerID == "-1")
                 {
-                    LayerItems.Add(new LayerCollection { LayerID = layerName, LayerName = layerName, LayerParentName = null, LayerType = "Shape", LayerDataSource = layerType, DisplayLayerName = layerName, FeatureClassName= featureName });
-                    LayerItems.Add(new LayerCollection { LayerID = layerType, LayerName = layerType, LayerParentName = layerName, LayerType = "Datasource", LayerDataSource = null, DisplayLayerName = layerType, FeatureClassName= null });
+                    LayerItems.Add(new LayerCollection { LayerID = layerName, LayerName = layerName, LayerParentName = null, LayerType = "Shape", LayerDataSource = dataSource, DisplayLayerName = layerName, FeatureClassName= featureName });
+                    LayerItems.Add(new LayerCollection { LayerID = dataSource, LayerName = dataSource, LayerParentName = layerName, LayerType = "Datasource", LayerDataSource = null, DisplayLayerName = dataSource, FeatureClassName= null });
                 }
                 else
                 {
-                    LayerItems.Add(new LayerCollection { LayerID = layerID, LayerName = layerName, LayerParentName = null, LayerType = "Layer", LayerDataSource = layerType, DisplayLayerName = layerName, FeatureClassName= featureName });
-                    LayerItems.Add(new LayerCollection { LayerID = layerType, LayerName = layerType, LayerParentName = layerID, LayerType = "Datasource", LayerDataSource = null, DisplayLayerName = layerType, FeatureClassName = null });
+                    LayerItems.Add(new LayerCollection { LayerID = layerID, LayerName = layerName, LayerParentName = null, LayerType = "Layer", LayerDataSource = dataSource, DisplayLayerName = layerName, FeatureClassName= featureName });
+                    LayerItems.Add(new LayerCollection { LayerID = dataSource, LayerName = dataSource, LayerParentName = layerID, LayerType = "Datasource", LayerDataSource = null, DisplayLayerName = dataSource, FeatureClassName = null });
                 }
             }
             else
@@ -254,17 +254,17 @@ namespace CalsaVex.SubmitterUtils
                         workSpaceConnection = Convert.ToString(ifDataset.Workspace.PathName);
                         layerID = Convert.ToString(ifLay.FeatureClass.FeatureClassID);
                         featureName = ifDataset.Name;
-                        layerType = GetDatabaseConnectionString(ifDataset.Workspace);
+                        dataSource = GetDatabaseConnectionString(ifDataset.Workspace);
 
                         if (layerID == "-1")
                         {
-                            LayerItems.Add(new LayerCollection { LayerID = layerName, LayerName = layerName, LayerParentName = _parentlayerName, LayerType = "Shape", LayerDataSource = layerType, DisplayLayerName = layerName, FeatureClassName= featureName });
-                            LayerItems.Add(new LayerCollection { LayerID = layerType, LayerName = layerType, LayerParentName = layerName, LayerType = "Datasource", LayerDataSource = null, DisplayLayerName = layerType, FeatureClassName= null });
+                            LayerItems.Add(new LayerCollection { LayerID = layerName, LayerName = layerName, LayerParentName = _parentlayerName, LayerType = "Shape", LayerDataSource = dataSource, DisplayLayerName = layerName, FeatureClassName= featureName });
+                            LayerItems.Add(new LayerCollection { LayerID = dataSource, LayerName = dataSource, LayerParentName = layerName, LayerType = "Datasource", LayerDataSource = null, DisplayLayerName = dataSource, FeatureClassName= null });
                         }
                         else
                         {
-                            LayerItems.Add(new LayerCollection { LayerID = layerID, LayerName = layerName, LayerParentName = _parentlayerName, LayerType = "Layer", LayerDataSource = layerType, DisplayLayerName = layerName, FeatureClassName = featureName });
-                            LayerItems.Add(new LayerCollection { LayerID = layerType, LayerName = layerType, LayerParentName = layerID, LayerType = "Datasource", LayerDataSource = null, DisplayLayerName = layerType, FeatureClassName = null });
+                            LayerItems.Add(new LayerCollection { LayerID = layerID, LayerName = layerName, LayerParentName = _parentlayerName, LayerType = "Layer", LayerDataSource = dataSource, DisplayLayerName = layerName, FeatureClassName = featureName });
+                            LayerItems.Add(new LayerCollection { LayerID = dataSource, LayerName = dataSource, LayerParentName = layerID, LayerType = "Datasource", LayerDataSource = null, DisplayLayerName = dataSource, FeatureClassName = null });
                         }
                         layerParentFlag = 1;
                     }
@@ -323,7 +323,7 @@ namespace CalsaVex.SubmitterUtils
             ITableCollection tableMap = (ITableCollection)pMap;
             ITable pStTable = null;
             string layername = string.Empty;
-            string datasourselikepK = string.Empty;
+            string dataSource = string.Empty;
 
             if (tableMap.TableCount > 0)
             {
@@ -338,11 +338,11 @@ namespace CalsaVex.SubmitterUtils
                     layername = ifDataSet.Name;
                     IDatasetName p_dName = (ESRI.ArcGIS.Geodatabase.IDatasetName)ifDataSet.FullName;
                     string workSpacePathName = p_dName.WorkspaceName.PathName;
-                    datasourselikepK = GetDatabaseConnectionString(ifDataSet.Workspace);
+                    dataSource = GetDatabaseConnectionString(ifDataSet.Workspace);
                     // Tables use their dataset name as the ID, so two tables with the same name
                     // give duplicate IDs.
-                    LayerItems.Add(new LayerCollection { LayerID = layername, LayerName = layername, LayerParentName = null, LayerType = "Table", LayerDataSource = datasourselikepK, DisplayLayerName = layername, FeatureClassName = layername });
-                    LayerItems.Add(new LayerCollection { LayerID = datasourselikepK, LayerName = datasourselikepK, LayerParentName = layername, LayerType = "Datasource", LayerDataSource = null, DisplayLayerName = datasourselikepK, FeatureClassName = null });
+                    LayerItems.Add(new LayerCollection { LayerID = layername, LayerName = layername, LayerParentName = null, LayerType = "Table", LayerDataSource = dataSource, DisplayLayerName = layername, FeatureClassName = layername });
+                    LayerItems.Add(new LayerCollection { LayerID = dataSource, LayerName = dataSource, LayerParentName = layername, LayerType = "Datasource", LayerDataSource = null, DisplayLayerName = dataSource, FeatureClassName = null });
                 }
             }
         }
@@ -489,7 +489,7 @@ namespace CalsaVex.SubmitterUtils
             // Two or fewer properties are taken as a file-based workspace whose first value is its
             // path. Otherwise the SERVER, DATABASE and VERSION properties, found by name, fill the
             // Server, Database and Version labels; a missing one leaves its label empty.
-            string datasourselikepK = string.Empty;
+            string dataSource = string.Empty;
             IPropertySet pPropertySet = workSpace.ConnectionProperties;
             object pKeys, pValues;
             pPropertySet.GetAllProperties(out pKeys, out pValues);
@@ -497,7 +497,7 @@ namespace CalsaVex.SubmitterUtils
             Array p_Value = (Array)pValues;
             if (p_Key.Length <= 2)
             {
-                datasourselikepK = Convert.ToString(p_Value.GetValue(0));
+                dataSource = Convert.ToString(p_Value.GetValue(0));
             }
             else if (p_Key.Length > 2)
             {
@@ -509,9 +509,9 @@ namespace CalsaVex.SubmitterUtils
                     else if (key == "DATABASE") database = p_Value.GetValue(i);
                     else if (key == "VERSION") version = p_Value.GetValue(i);
                 }
-                datasourselikepK = "Server: " + Convert.ToString(server) + " Database: " + Convert.ToString(database) + " Version: " + Convert.ToString(version);
+                dataSource = "Server: " + Convert.ToString(server) + " Database: " + Convert.ToString(database) + " Version: " + Convert.ToString(version);
             }
-            return datasourselikepK;
+            return dataSource;
         }
         #endregion Private Methods
     }

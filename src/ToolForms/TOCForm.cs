@@ -122,7 +122,7 @@ namespace CalsaVex.ToolForms
             progressBar.Refresh();
             progressLable.Text = "";
 
-            //get the package path from gdhSetup file
+            //get the package path from the Settings.json file
             dynamic submitterJsonData = SubmitterUtil.GetJsonObject();
             if (submitterJsonData != null)
             {
@@ -456,7 +456,7 @@ namespace CalsaVex.ToolForms
             // starts fresh.
             if (totalCheckedNodes == totalDescendents)
             {
-                List<string> strTest = new List<string>();
+                List<string> checkedNames = new List<string>();
                 foreach (TreeNode n in tocNodes)
                 {
                     if (Convert.ToString(n.Tag) == "Layer" || Convert.ToString(n.Tag) == "Shape" || Convert.ToString(n.Tag) == "Table")
@@ -470,15 +470,15 @@ namespace CalsaVex.ToolForms
                                 FCName = n.Name.Substring(n.Name.LastIndexOf(".") + 1).Trim();
                             else
                                 FCName = n.Name;
-                            strTest.Add(FCName);
+                            checkedNames.Add(FCName);
                         }
                     }
                 }
 
-                if (strTest != null && strTest.Count > 0)
+                if (checkedNames != null && checkedNames.Count > 0)
                 {
                     //Fetch Duplicate Values
-                    var duplicatedValues = strTest.GroupBy(item => item, StringComparer.OrdinalIgnoreCase)
+                    var duplicatedValues = checkedNames.GroupBy(item => item, StringComparer.OrdinalIgnoreCase)
                                       .Where(g => g.Count() > 1)
                                       .Select(g => g.Key).ToList();
                     //Display Warning if duplicate values are found
@@ -633,10 +633,10 @@ namespace CalsaVex.ToolForms
             }
             //get the active map 
             mapApplication = SubmitterUtil.mappingApplication;
-            IMxDocument activeView = (IMxDocument)mapApplication.Document;
+            IMxDocument mxDoc = (IMxDocument)mapApplication.Document;
 
 
-            string FileConnString = string.Empty;
+            string fileGdbPath = string.Empty;
             string DatabaseConnString = string.Empty;
             string zipFileName = string.Empty;
             //Create a list object to hold the featureclass/shapefiles objects in the map
@@ -674,7 +674,7 @@ namespace CalsaVex.ToolForms
             this.progressLable.Text = "Process is starting Please wait.....";
             logger.Info("Data and file packaging starts...");
             // Create task.
-            var ui = new Task(() => RunComparisons());
+            var ui = new Task(() => AnimateProgressBar());
             // Start and forget.
             ui.Start();
             // Disabled so that a second click cannot start an overlapping run. The error paths and
@@ -692,19 +692,19 @@ namespace CalsaVex.ToolForms
             {
                 progressLable.Text = "Creating File geodatabase.....";
                 //Create File geodatabase
-                FileConnString = CreateFileGeodatabase(gdbStorageDir);
+                fileGdbPath = CreateFileGeodatabase(gdbStorageDir);
                 // An empty path means creation failed or was cancelled, and any error has already
                 // been shown.
-                if (string.IsNullOrEmpty(FileConnString))
+                if (string.IsNullOrEmpty(fileGdbPath))
                 {
                     return;
                 }
                 //for each layer in the ToC
-                for (int i = 0; i <= activeView.FocusMap.LayerCount - 1; i++)
+                for (int i = 0; i <= mxDoc.FocusMap.LayerCount - 1; i++)
                 {
                     // featClassList receives every feature class in the map, checked or not, with
                     // group layers flattened. The export step filters it against the checked keys.
-                    ILayer lyr = activeView.FocusMap.get_Layer(i);
+                    ILayer lyr = mxDoc.FocusMap.get_Layer(i);
                     try
                     {
                         CreateFeatureClassCollection(lyr);
@@ -726,11 +726,11 @@ namespace CalsaVex.ToolForms
                 progressLable.Text = "Exporting GIS Data...";
                 // Feature classes are exported before tables. If either returns false the run
                 // ends, and the temporary folder is cleared at the next load or run.
-                if (!ExportFeatureclassesToFilegeodatabase(FileConnString))
+                if (!ExportFeatureclassesToFilegeodatabase(fileGdbPath))
                 {
                     return;
                 }
-                if (!ExportTableToFileGeodatabase(FileConnString))
+                if (!ExportTableToFileGeodatabase(fileGdbPath))
                 {
                     return;
                 }
@@ -868,7 +868,7 @@ namespace CalsaVex.ToolForms
         /// The progress is driven by time, not by the work: 99 steps of 25 ms, about 2.5 seconds,
         /// however long the export takes.
         /// </summary>
-        private void RunComparisons()
+        private void AnimateProgressBar()
         {
             for (int value = 1; value < 100; value++)
             {
@@ -971,10 +971,10 @@ namespace CalsaVex.ToolForms
         {
             // The focus map's standalone tables, read through its table collection.
             mapApplication = SubmitterUtil.mappingApplication;
-            IMxDocument activeView = (IMxDocument)mapApplication.Document;
+            IMxDocument mxDoc = (IMxDocument)mapApplication.Document;
             ITableCollection tableCol = null;
             {
-                tableCol = (ITableCollection)activeView.FocusMap;
+                tableCol = (ITableCollection)mxDoc.FocusMap;
             }
             return tableCol;
         }
@@ -1043,32 +1043,32 @@ namespace CalsaVex.ToolForms
         {
             string strMessage = string.Empty;
             string searchString = string.Empty;
-            string gdbConnectionType = string.Empty;
+            string workspacePath = string.Empty;
             string gdbDatasourceConnection = string.Empty;
             ESRI.ArcGIS.ConversionTools.FeatureClassToGeodatabase FeatClassExport = new ESRI.ArcGIS.ConversionTools.FeatureClassToGeodatabase();
             //Loop through map and save attribute data files to a file Geodatabase
             try
             {
-                foreach (IFeatureClass lyr in featClassList)
+                foreach (IFeatureClass featureClass in featClassList)
                 {
-                    string strOutFC = string.Empty;
+                    string globalIDFieldName = string.Empty;
                     string strNewGUID = string.Empty;
                     string sFieldName = string.Empty;
                     // Keeps tool outputs out of the map. It is set before every tool run.
                     genearlGeoProcessor.AddOutputsToMap = false;
-                    IFields pFields = lyr.Fields;
+                    IFields pFields = featureClass.Fields;
                     if (isClosedClicked)
                     {
                         return false;
                     }
-                    IDataset flyrDS = (IDataset)lyr;
+                    IDataset flyrDS = (IDataset)featureClass;
                     if (flyrDS == null)
                     {
                         logger.Info("Feature Layer Dataset not found.");
                     }
                     else
                     {
-                        gdbConnectionType = Convert.ToString(flyrDS.Workspace.PathName);
+                        workspacePath = Convert.ToString(flyrDS.Workspace.PathName);
                         gdbDatasourceConnection = SubmitterUtil.GetDatabaseConnectionString(flyrDS.Workspace);
                         // Must match the key built from the tree in
                         // GetCheckedFeatureClassAndTablesFromTOC.
@@ -1095,10 +1095,10 @@ namespace CalsaVex.ToolForms
                                 // Unversioned SDE path: the Global ID column is unregistered on
                                 // the source before the export and registered again afterwards. A
                                 // non-empty sFieldName is what triggers the re-registration.
-                                if ((flyrDS.Category == "SDE Feature Class") && (!blnVersiondrSDE) && ((IClassEx)lyr).HasGlobalID)
+                                if ((flyrDS.Category == "SDE Feature Class") && (!blnVersiondrSDE) && ((IClassEx)featureClass).HasGlobalID)
                                 {
-                                    sFieldName = ((IClassEx)lyr).GlobalIDFieldName;
-                                    IClassSchemaEditEx unregisterGlobalID = (IClassSchemaEditEx)lyr;
+                                    sFieldName = ((IClassEx)featureClass).GlobalIDFieldName;
+                                    IClassSchemaEditEx unregisterGlobalID = (IClassSchemaEditEx)featureClass;
                                     unregisterGlobalID.UnregisterGlobalIDColumn(sFieldName);
                                 }
 
@@ -1108,25 +1108,25 @@ namespace CalsaVex.ToolForms
                                 // the output, that field is renamed back to the Global ID name,
                                 // and the temporary field is deleted from the source. A non-empty
                                 // strNewGUID marks this path.
-                                if (((flyrDS.Category == "SDE Feature Class") & blnVersiondrSDE || flyrDS.Category == "File Geodatabase Feature Class" || flyrDS.Category == "Personal Geodatabase Feature Class") && ((IClassEx)lyr).HasGlobalID)
+                                if (((flyrDS.Category == "SDE Feature Class") & blnVersiondrSDE || flyrDS.Category == "File Geodatabase Feature Class" || flyrDS.Category == "Personal Geodatabase Feature Class") && ((IClassEx)featureClass).HasGlobalID)
                                 {
-                                    strOutFC = ((IClassEx)lyr).GlobalIDFieldName;
-                                    strNewGUID = strOutFC + DateTime.Now.ToString("MM_dd_yyyy_HH_mm_ss");
+                                    globalIDFieldName = ((IClassEx)featureClass).GlobalIDFieldName;
+                                    strNewGUID = globalIDFieldName + DateTime.Now.ToString("MM_dd_yyyy_HH_mm_ss");
                                     //Add the field with a different name
                                     IField newFGFlds = new FieldClass();
                                     IFieldEdit pFieldEdit = (IFieldEdit)newFGFlds;
                                     pFieldEdit.Name_2 = strNewGUID;
                                     pFieldEdit.Type_2 = esriFieldType.esriFieldTypeGUID;
-                                    lyr.AddField(newFGFlds);
+                                    featureClass.AddField(newFGFlds);
                                     var calFld = new ESRI.ArcGIS.DataManagementTools.CalculateField();
-                                    IFields newFGFields = lyr.Fields;
+                                    IFields newFGFields = featureClass.Fields;
                                     int uIndx = newFGFields.FindField(strNewGUID);
                                     IField fieldGUID = pFields.get_Field(uIndx);
                                     calFld.field = fieldGUID;
-                                    calFld.in_table = lyr;
+                                    calFld.in_table = featureClass;
                                     // A VB expression that copies the Global ID value, for example
                                     // [GlobalID], into the new field.
-                                    calFld.expression = "[" + strOutFC + "]";
+                                    calFld.expression = "[" + globalIDFieldName + "]";
                                     calFld.expression_type = "VB";
                                     try
                                     {
@@ -1143,7 +1143,7 @@ namespace CalsaVex.ToolForms
                                         // The temporary field is removed from the source before
                                         // giving up, so it does not stay on the source schema.
                                         IField deleteField = pFields.get_Field(fldIndx);
-                                        lyr.DeleteField(deleteField);
+                                        featureClass.DeleteField(deleteField);
                                         checkedFeatureClassCollection.Clear();
                                         checkedTableCollection.Clear();
                                         ProcessPackageButton.Enabled = true;
@@ -1174,7 +1174,7 @@ namespace CalsaVex.ToolForms
                                         }
                                         alterGUIDField.in_table = Path.Combine(fileGdbPath, gdbFeatureClassName);
                                         alterGUIDField.field = strNewGUID;
-                                        alterGUIDField.new_field_name = strOutFC;
+                                        alterGUIDField.new_field_name = globalIDFieldName;
                                         try
                                         {
                                             results = (IGeoProcessorResult)genearlGeoProcessor.Execute(alterGUIDField, null);
@@ -1203,7 +1203,7 @@ namespace CalsaVex.ToolForms
                                         // GUID.
                                         if (cgRegGUIDField.Type == esriFieldType.esriFieldTypeGUID)
                                         {
-                                            IClassSchemaEditEx registerGlobalID = (IClassSchemaEditEx)lyr;
+                                            IClassSchemaEditEx registerGlobalID = (IClassSchemaEditEx)featureClass;
                                             try
                                             {
                                                 registerGlobalID.RegisterGlobalIDColumn(cgRegGUIDField.Name);
@@ -1232,7 +1232,7 @@ namespace CalsaVex.ToolForms
                                         IField delGUIDField = pFields.get_Field(delGUIDFieldID);
                                         try
                                         {
-                                            lyr.DeleteField(delGUIDField);
+                                            featureClass.DeleteField(delGUIDField);
                                         }
                                         catch (Exception ex)
                                         {
@@ -1249,7 +1249,7 @@ namespace CalsaVex.ToolForms
                                         }
                                     }
 
-                                    logger.Info("Feature Class/Shape File: " + flyrDS.Name + " exported Datasource:" + gdbConnectionType);
+                                    logger.Info("Feature Class/Shape File: " + flyrDS.Name + " exported Datasource:" + workspacePath);
 
                                     // Each log line is the date in MM/dd/yyyy, a tilde and the
                                     // key. GetPreviouslySelectedLayers matches these lines by
@@ -1315,13 +1315,13 @@ namespace CalsaVex.ToolForms
             string strTable = string.Empty;
             //Get the tables from the map TOC
             ITableCollection dataTables = GetTableFromTOC();
-            ESRI.ArcGIS.ConversionTools.TableToGeodatabase tabletGDBExport = new ESRI.ArcGIS.ConversionTools.TableToGeodatabase();
+            ESRI.ArcGIS.ConversionTools.TableToGeodatabase tableGDBExport = new ESRI.ArcGIS.ConversionTools.TableToGeodatabase();
             //Loop through map and save attribute data files to a file Geodatabase
             try
             {
                 for (int j = 0; j < dataTables.TableCount; j++)
                 {
-                    string strOutFC = string.Empty;
+                    string globalIDFieldName = string.Empty;
                     string strNewGUID = string.Empty;
                     string sFieldName = string.Empty;
                     genearlGeoProcessor.AddOutputsToMap = false;
@@ -1346,7 +1346,7 @@ namespace CalsaVex.ToolForms
                     {
                         strTable = tbleDs.Name;
                         IDatasetName tableDataSetName = (IDatasetName)tbleDs.FullName;
-                        string gdbConnType = tableDataSetName.WorkspaceName.PathName;
+                        string workspacePath = tableDataSetName.WorkspaceName.PathName;
                         gdbDatasourceConnection = SubmitterUtil.GetDatabaseConnectionString(tbleDs.Workspace);
                         searchString = strTable + "$" + gdbDatasourceConnection;
                         if (checkedTableCollection.Count > 0)
@@ -1358,7 +1358,7 @@ namespace CalsaVex.ToolForms
                                 if ((tbleDs.Category == "SDE Table" || tbleDs.Category == "File Geodatabase Table" || tbleDs.Category == "Personal Geodatabase Table") && ((IClassEx)gdbTable).HasGlobalID)
                                 {
                                     sFieldName = ((IClassEx)gdbTable).GlobalIDFieldName;
-                                    strOutFC = sFieldName;
+                                    globalIDFieldName = sFieldName;
                                     strNewGUID = sFieldName + DateTime.Now.ToString("MM_dd_yyyy_HH_mm_ss");
                                     //Add the field with a different name
                                     IField newFldGUID = new FieldClass();
@@ -1400,11 +1400,11 @@ namespace CalsaVex.ToolForms
                                 }
                                 // The table is passed to the tool as its dataset name, not as the
                                 // open table.
-                                tabletGDBExport.Input_Table = tableDataSetName;
-                                tabletGDBExport.Output_Geodatabase = fileGeodatabasePath;
+                                tableGDBExport.Input_Table = tableDataSetName;
+                                tableGDBExport.Output_Geodatabase = fileGeodatabasePath;
                                 try
                                 {
-                                    results = (IGeoProcessorResult)genearlGeoProcessor.Execute(tabletGDBExport, null);
+                                    results = (IGeoProcessorResult)genearlGeoProcessor.Execute(tableGDBExport, null);
                                     if (!string.IsNullOrEmpty(strNewGUID))
                                     {
                                         AlterField alterGUIDField = new AlterField();
@@ -1415,7 +1415,7 @@ namespace CalsaVex.ToolForms
                                         }
                                         alterGUIDField.in_table = Path.Combine(fileGeodatabasePath, gdbTableName);
                                         alterGUIDField.field = strNewGUID;
-                                        alterGUIDField.new_field_name = strOutFC;
+                                        alterGUIDField.new_field_name = globalIDFieldName;
                                         try
                                         {
                                             results = (IGeoProcessorResult)genearlGeoProcessor.Execute(alterGUIDField, null);
@@ -1458,7 +1458,7 @@ namespace CalsaVex.ToolForms
                                             return false;
                                         }
                                     }
-                                    logger.Info("Table: " + strTable + " exported to file geodatabase Datasource: " + gdbConnType);
+                                    logger.Info("Table: " + strTable + " exported to file geodatabase Datasource: " + workspacePath);
                                     SubmitterUtil.WriteTextFile(currentFileLogPath, DateTime.Now.ToString("MM/dd/yyyy") + "~" + searchString);
                                     checkedTableCollection.RemoveAll(delegate (string o) { return string.Equals(searchString, o, StringComparison.OrdinalIgnoreCase); });
                                 }
