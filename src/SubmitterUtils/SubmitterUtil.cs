@@ -57,16 +57,11 @@ namespace CalsaVex.SubmitterUtils
         /// <returns></returns>
         public bool ValidateURL(string URL)
         {
-            bool returnvalue = false;
             // Only http and https schemes match; the path part allows a fixed set of characters,
             // so a URL with other characters fails.
             Regex urlValidationregex = new Regex(@"^(ht)tp(s?)\:\/\/[0-9a-zA-Z]([-.\w]*[0-9a-zA-Z])?(:(0-9)*)*(\/?)([a-zA-Z0-9\-\.\?\,\'\/\\\+&%\$#_()@:✪=☺]*)?$");
 
-            if (urlValidationregex.IsMatch(URL))
-            {
-                returnvalue = true;
-            }
-            return returnvalue;
+            return urlValidationregex.IsMatch(URL);
         }
 
         /// <summary>
@@ -132,7 +127,6 @@ namespace CalsaVex.SubmitterUtils
             IFeatureLayer ifLay;
             ICompositeLayer icomSubLayer;
             string layerName = string.Empty;
-            string workSpaceConnection = string.Empty;
             string layerID = string.Empty;
             string dataSource = string.Empty;
             string featureName = string.Empty;
@@ -149,7 +143,7 @@ namespace CalsaVex.SubmitterUtils
                     // Layers that are not feature layers throw on this cast and are skipped.
                     ifLay = (IFeatureLayer)layer;
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     return null;
                 }
@@ -162,7 +156,6 @@ namespace CalsaVex.SubmitterUtils
                     return null;
                 }
                 layerID = Convert.ToString(ifLay.FeatureClass.FeatureClassID);
-                workSpaceConnection = Convert.ToString(ifDataset.Workspace.PathName);
                 dataSource = GetDatabaseConnectionString(ifDataset.Workspace);
                 featureName = ifDataset.Name;
 
@@ -239,7 +232,7 @@ namespace CalsaVex.SubmitterUtils
                         {
                             ifLay = (IFeatureLayer)icomSubLayer.get_Layer(i);
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
                             continue;
                         }
@@ -251,7 +244,6 @@ namespace CalsaVex.SubmitterUtils
                             continue;
                         }
 
-                        workSpaceConnection = Convert.ToString(ifDataset.Workspace.PathName);
                         layerID = Convert.ToString(ifLay.FeatureClass.FeatureClassID);
                         featureName = ifDataset.Name;
                         dataSource = GetDatabaseConnectionString(ifDataset.Workspace);
@@ -336,8 +328,6 @@ namespace CalsaVex.SubmitterUtils
                         continue;
                     }
                     layername = ifDataSet.Name;
-                    IDatasetName p_dName = (ESRI.ArcGIS.Geodatabase.IDatasetName)ifDataSet.FullName;
-                    string workSpacePathName = p_dName.WorkspaceName.PathName;
                     dataSource = GetDatabaseConnectionString(ifDataSet.Workspace);
                     // Tables use their dataset name as the ID, so two tables with the same name
                     // give duplicate IDs.
@@ -358,7 +348,7 @@ namespace CalsaVex.SubmitterUtils
             {
                 // Only whole numbers in Int32 range count as numeric; decimals, overflow, null and
                 // empty give false.
-                int num = int.Parse(number);
+                int.Parse(number);
                 return true;
             }
             catch (Exception)

@@ -300,7 +300,7 @@ namespace CalsaVex.ToolForms
                 {
                     child = new TreeNode(row["LayerName"].ToString());
                     //Get the Layer's ID or the datasource ID and Layer Type
-                    layerID = Convert.ToString(row["LayerID"].ToString());
+                    layerID = row["LayerID"].ToString();
                     layerType = Convert.ToString(row["LayerType"]);
                     layerDataSource = Convert.ToString(row["DataSource"]);
 
@@ -383,13 +383,13 @@ namespace CalsaVex.ToolForms
         /// </summary>
         private static bool FindNode(TreeNode n)
         {
-            if (n.Nodes.Count == 0) return (n.Name == layerID.ToString());
+            if (n.Nodes.Count == 0) return (n.Name == layerID);
 
             while (n.Nodes.Count > 0)
             {
                 foreach (TreeNode t in n.Nodes)
                 {
-                    if (t.Name == layerID.ToString()) return true;
+                    if (t.Name == layerID) return true;
                     n = t;
                 }
             }
@@ -548,7 +548,6 @@ namespace CalsaVex.ToolForms
         {
             IFeatureLayer checkFeatLayer;
             IFeatureClass FeatClassToStore;
-            string strLayerName = string.Empty;
             ICompositeLayer cmpLayer;
             if (!(layer is ICompositeLayer))
             {
@@ -566,8 +565,6 @@ namespace CalsaVex.ToolForms
                     return;
                 }
                 FeatClassToStore = checkFeatLayer.FeatureClass;
-                IDataset featLayerDataset = (IDataset)FeatClassToStore;
-                strLayerName = layer.Name;
                 featClassList.Add(FeatClassToStore);
             }
             else
@@ -607,7 +604,6 @@ namespace CalsaVex.ToolForms
                             continue;
                         }
                         FeatClassToStore = checkFeatLayer.FeatureClass;
-                        strLayerName = checkFeatLayer.Name;
                         featClassList.Add(FeatClassToStore);
                     }
                     else
@@ -637,7 +633,6 @@ namespace CalsaVex.ToolForms
 
 
             string fileGdbPath = string.Empty;
-            string DatabaseConnString = string.Empty;
             string zipFileName = string.Empty;
             //Create a list object to hold the featureclass/shapefiles objects in the map
             featClassList = new List<IFeatureClass>();
@@ -653,7 +648,7 @@ namespace CalsaVex.ToolForms
             }
             catch (Exception ex)
             {
-                MessageBox.Show("Error Creating File package folder " + ex.Message.ToString());
+                MessageBox.Show("Error Creating File package folder " + ex.Message);
                 //Keep the dialog open
                 this.DialogResult = DialogResult.None;
                 return;
@@ -791,7 +786,7 @@ namespace CalsaVex.ToolForms
                         {
                             FileInfo fi = new FileInfo(zipFileName);
                             // Bytes divided by 1,048,576, so 5,767,168 bytes is logged as 5.50 MB.
-                            double fileSize = Convert.ToDouble(fi.Length / (1024.0 * 1024));
+                            double fileSize = fi.Length / (1024.0 * 1024);
                             logger.Info("Package File Name: " + fi.Name + "Package Size:" + string.Format("{0:0.00}", fileSize) + " MB");
                         }
                         progressLable.Text = "Finished...";
@@ -818,9 +813,8 @@ namespace CalsaVex.ToolForms
                             {
                                 return;
                             }
-                            HttpWebResponse response = null;
                             WebRequest request = WebRequest.Create(sURL);
-                            response = (HttpWebResponse)request.GetResponse();
+                            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
                             // Old packages are pruned only when the hub answers 200.
                             if (response.StatusCode == HttpStatusCode.OK)
                             {
@@ -842,7 +836,7 @@ namespace CalsaVex.ToolForms
                         catch (Exception ex)
                         {
                             logger.Error("Error opening URL", ex);
-                            MessageBox.Show("Error opening URL: " + Environment.NewLine + ex.Message.ToString(), "Error Web Link", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            MessageBox.Show("Error opening URL: " + Environment.NewLine + ex.Message, "Error Web Link", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             progressLable.Text = "";
                             progressBar.Value = 0;
                         }
@@ -851,7 +845,7 @@ namespace CalsaVex.ToolForms
                     {
                         progressLable.Text = "";
                         progressBar.Value = 0;
-                        MessageBox.Show("Error in compressing package :" + Environment.NewLine + ex.Message.ToString(), "Error in Compression", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show("Error in compressing package :" + Environment.NewLine + ex.Message, "Error in Compression", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         // Marking the run closed holds the progress animation at zero. A partial
                         // zip is removed.
                         isClosedClicked = true;
@@ -921,7 +915,6 @@ namespace CalsaVex.ToolForms
             string strFilePath = Path.Combine(storagePath, "LayerNameFeatureClass" + DateTime.Now.ToString("MM_dd_yyyy_HH_mm_ss") + ".csv");
             checkedFeatureClassCollection = new List<string>();
             checkedTableCollection = new List<string>();
-            string searchString = string.Empty;
             try
             {
                 foreach (TreeNode n in tocNodes)
@@ -972,11 +965,7 @@ namespace CalsaVex.ToolForms
             // The focus map's standalone tables, read through its table collection.
             mapApplication = SubmitterUtil.mappingApplication;
             IMxDocument mxDoc = (IMxDocument)mapApplication.Document;
-            ITableCollection tableCol = null;
-            {
-                tableCol = (ITableCollection)mxDoc.FocusMap;
-            }
-            return tableCol;
+            return (ITableCollection)mxDoc.FocusMap;
         }
 
         /// <summary>
@@ -1309,7 +1298,6 @@ namespace CalsaVex.ToolForms
         {
             string strMessage = string.Empty;
             string searchString = string.Empty;
-            string gdbTableConnType = string.Empty;
             string gdbDatasourceConnection = string.Empty;
             ESRI.ArcGIS.Geodatabase.ITable gdbTable = null;
             string strTable = string.Empty;
@@ -1571,8 +1559,6 @@ namespace CalsaVex.ToolForms
             // anywhere in a line of the previous log. Matching is by substring, so a key contained
             // in a longer one also matches. A missing or empty log changes nothing. Afterwards,
             // parents whose children are all checked are checked too.
-            string previousLayerName = string.Empty;
-            string currentFileLayerName = string.Empty;
             string searchString = string.Empty;
             Boolean blnPrevLogFoundInCurrentFile = false;
             if (File.Exists(previousFileLogPath))
@@ -1618,10 +1604,8 @@ namespace CalsaVex.ToolForms
             //Get the data table from the file selector form
             DataTable dt = FileSelectorForm.fileTable;
             bool hasError = false;
-            string strMessage = string.Empty;
-            string tempFolderName = SubmitterUtil.TemporaryPackageFolderName;
             int j = 0;
-            string dsStorageDir = Path.Combine(packagePath, tempFolderName);
+            string dsStorageDir = Path.Combine(packagePath, SubmitterUtil.TemporaryPackageFolderName);
             string strDestinationFile = string.Empty;
             if (!Directory.Exists(dsStorageDir))
             {
@@ -1654,7 +1638,6 @@ namespace CalsaVex.ToolForms
                         }
                         catch (Exception ex)
                         {
-                            strMessage = "Error in copying file " + Convert.ToString(row[filePathColumn]) + Environment.NewLine + ex.Message + Environment.NewLine + ": Previously copied files will be deleted";
                             MessageBox.Show("Error in Copying file. Please see log for more details", "Error File Copy", MessageBoxButtons.OK, MessageBoxIcon.Error);
                             logger.Error("Error in copying file " + Convert.ToString(row[filePathColumn]), ex);
                             // Clearing the rows also empties FileSelectorForm.fileTable, because
@@ -1727,7 +1710,7 @@ namespace CalsaVex.ToolForms
                                                   orderby file.LastWriteTime descending
                                                   select file).Take(3).ToList();
                     string[] excludeFiles = (from i in sortedFiles
-                                             select i.Name.ToString()).ToArray();
+                                             select i.Name).ToArray();
                     IEnumerable<string> deleteFiles = GetFilesTobeDeleted(folderPath, excludeFiles, System.IO.SearchOption.TopDirectoryOnly);
                     foreach (string DelFile in deleteFiles)
                     {

@@ -98,8 +98,6 @@ namespace CalsaVex.Tools
         {
             NativeWindow mainWindow = new NativeWindow();
             mainWindow.AssignHandle(new IntPtr(m_application.hWnd));
-            
-            IMxDocument mxDoc = m_application.Document as IMxDocument;
 
            // Shown modally, so ArcMap is blocked until the settings window closes.
            AdminSettingForm formSetting = new AdminSettingForm();
