@@ -13,7 +13,7 @@ using Xunit;
 namespace CalsaVex.Tests
 {
     /// <summary>
-    /// The rules, branches and error paths that the jobs rest on.
+    /// The rules, branches and error paths that the workflows rest on.
     /// </summary>
     public class RuleTests
     {
@@ -78,7 +78,7 @@ namespace CalsaVex.Tests
             string folder = TestHost.Reset();
             string map = TestHost.WriteMap(folder, "", "{ \"Name\": \"Owners/2019\", \"Category\": \"File Geodatabase Table\", \"Workspace\": { \"DATABASE\": \"C:\\\\GIS\\\\City.gdb\" }, \"Fields\": [ \"OBJECTID\" ] }");
 
-            List<string> messages = JobTests.Package(folder, new[] { "Owners/2019" }, null, "http://127.0.0.1:1/submit", TestHost.Application(map));
+            List<string> messages = WorkflowTests.Package(folder, new[] { "Owners/2019" }, null, "http://127.0.0.1:1/submit", TestHost.Application(map));
 
             Assert.Single(messages);
             Assert.StartsWith("Error: exporting TableERROR: TableToGeodatabase", messages[0]);
@@ -93,7 +93,7 @@ namespace CalsaVex.Tests
             string file = Path.Combine(folder, "gone.txt");
             File.WriteAllText(file, "x");
 
-            List<string> messages = JobTests.Package(folder, new[] { "Roads" }, fileSelector =>
+            List<string> messages = WorkflowTests.Package(folder, new[] { "Roads" }, fileSelector =>
             {
                 fileSelector.AddFiles(new[] { file });
                 File.Delete(file);
@@ -114,7 +114,7 @@ namespace CalsaVex.Tests
                 File.WriteAllText(Path.Combine(packages, "Old" + i + ".zip"), "old");
             }
 
-            List<string> messages = JobTests.Package(folder, new[] { "Roads" });
+            List<string> messages = WorkflowTests.Package(folder, new[] { "Roads" });
 
             Assert.Equal("Packaged successfully", messages[0]);
             Assert.StartsWith("Error opening URL: ", messages[1]);

@@ -22,9 +22,9 @@ using Xunit;
 namespace CalsaVex.Tests
 {
     /// <summary>
-    /// One test a job of the add-in, through its own classes as ArcMap joins them.
+    /// One test for each workflow of the add-in, through its own classes as ArcMap joins them.
     /// </summary>
-    public class JobTests
+    public class WorkflowTests
     {
         [Fact]
         public void Toolbar_RegistersAndListsSubmitDataSeparatorAdministrator()
